@@ -1,4 +1,4 @@
-using Lorrevio.Debug;
+using static Lorrevio.Debug;
 using System;
 using System.IO;
 using System.Net;

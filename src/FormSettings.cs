@@ -1,4 +1,4 @@
-using Lorrevio.Debug;
+using static Lorrevio.Debug;
 using Lorrevio.Resources;
 using System;
 using System.Drawing;
