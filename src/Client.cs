@@ -131,24 +131,17 @@ namespace Lorrevio
                         return server.AcceptTcpClientAsync();
                     }, cancellation.Token);
 
-                    // The accepted socket is assigned to the shared field even when it is about to
-                    // be rejected. While that happens, the field briefly points away from the live
-                    // peer.
-                    client = ct;
-
                     // Server mode accepts only one peer at a time. A second connection is accepted
-                    // and closed at once, so the listener keeps running.
+                    // and closed at once through its own socket, so the listener keeps running and
+                    // the served peer keeps its client and stream.
                     if (clients >= 1)
                     {
-                        nwStream = client.GetStream();
-                        nwStream.Close();
-                        client.Close();
-
-                        nwStream = null;
-                        client = null;
+                        ct.Close();
                     }
                     else
                     {
+                        client = ct;
+
                         if (client != null)
                         {
                             try

@@ -67,8 +67,8 @@ namespace Lorrevio
 
 		public void DisableTimers()
 		{
-			this.sendHeartBeat.Enabled = true;
-			this.timeoutHeartBeat.Enabled = true;
+			this.sendHeartBeat.Enabled = false;
+			this.timeoutHeartBeat.Enabled = false;
 		}
 
 		private void SendHeartBeatTimer(Object source, ElapsedEventArgs e)
@@ -136,7 +136,7 @@ namespace Lorrevio
 			this.labelBaud.Text = "Baud Rate: " + this.fSettings.listaBaudRate.Text + " bps";
 			this.labelDatabit.Text = "Data Bit: " + this.fSettings.listaBits.Text;
 			this.labelStopbit.Text = "Stop Bit: " + this.fSettings.listaStopBits.Text;
-			this.labelParity.Text = Strings.Parity + this.fSettings.listaParity.Text;
+			this.labelParity.Text = Strings.Parity + ": " + this.fSettings.listaParity.Text;
 			this.labelIP.Text = "IP: " + this.fSettings.textBoxIp.Text;
 			this.labelPort.Text = Strings.Port + ": " + this.fSettings.textBoxPort.Text;
 			this.labelFlow.Text = Strings.FlowControl + ": " + this.fSettings.listaFlowControl.Text;
