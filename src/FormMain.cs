@@ -52,7 +52,9 @@ namespace Lorrevio
                 fSettings.flowControl = comPort.flowControl;
                 fSettings.port = comPort.port;
                 fSettings.modoConn = comPort.modoConn;
-                IPAddress.TryParse(comPort.ipAddress, out fSettings.ipAddress);
+                IPAddress ipAddress;
+                IPAddress.TryParse(comPort.ipAddress, out ipAddress);
+                fSettings.ipAddress = ipAddress;
 
                 combox.Settings(true);
 

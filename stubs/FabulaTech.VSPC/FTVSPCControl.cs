@@ -42,9 +42,14 @@ namespace FabulaTech.VSPC
                 Native.cfmakeraw(termios);
                 Native.tcsetattr(master, 0, termios);
 
+                // The master reports POLLHUP only once the slave end has been closed: open and
+                // close it once, so that the port reads as not opened until a program opens it.
+                string slave = Marshal.PtrToStringAnsi(Native.ptsname(master));
+                Native.close(Native.open(slave, Native.O_RDWR | Native.O_NOCTTY));
+
                 string link = Path.Combine(Environment.GetEnvironmentVariable("VSPC_DIR") ?? Path.GetTempPath(), name);
                 Native.unlink(link);
-                if (Native.symlink(Marshal.PtrToStringAnsi(Native.ptsname(master)), link) != 0)
+                if (Native.symlink(slave, link) != 0)
                 {
                     Native.close(master);
                     throw new IOException("Cannot create " + link + ": " + Marshal.GetLastWin32Error());
@@ -118,6 +123,7 @@ namespace FabulaTech.VSPC
         [DllImport("libc", SetLastError = true)] public static extern int grantpt(int fd);
         [DllImport("libc", SetLastError = true)] public static extern int unlockpt(int fd);
         [DllImport("libc", SetLastError = true)] public static extern IntPtr ptsname(int fd);
+        [DllImport("libc", SetLastError = true)] public static extern int open(string path, int flags);
         [DllImport("libc", SetLastError = true)] public static extern int close(int fd);
         [DllImport("libc", SetLastError = true)] public static extern IntPtr read(int fd, byte[] buffer, IntPtr count);
         [DllImport("libc", SetLastError = true)] public static extern IntPtr write(int fd, byte[] buffer, IntPtr count);
