@@ -80,8 +80,9 @@ namespace EthSerialDevice
 
             if (pending.Count >= size && CrcOk(all, size))
             {
+                byte[] frame = pending.GetRange(0, size).ToArray();
                 pending.RemoveRange(0, size);
-                return Slice(all, size);
+                return frame;
             }
             if (CrcOk(all, all.Length))
             {
@@ -96,17 +97,16 @@ namespace EthSerialDevice
             return null;
         }
 
-        static byte[] Slice(byte[] data, int size)
-        {
-            byte[] part = new byte[size];
-            Array.Copy(data, part, size);
-            return part;
-        }
-
         static bool CrcOk(byte[] data, int size)
         {
             ushort crc = Utils.CalculaCRC(ref data, size - 2);
             return data[size - 2] == (crc & 0xFF) && data[size - 1] == (crc >> 8);
+        }
+
+        /// <summary>The 24-bit little-endian baud rate of a configuration frame, bytes 4 to 6.</summary>
+        static int Baudrate(byte[] frame)
+        {
+            return frame[4] | (frame[5] << 8) | (frame[6] << 16);
         }
 
         static void Receive(byte[] frame)
@@ -124,7 +124,7 @@ namespace EthSerialDevice
                     if (frame[1] == 2 && frame.Length >= 9)
                     {
                         line = frame[3];
-                        baudrate = frame[4] | (frame[5] << 8) | (frame[6] << 16);
+                        baudrate = Baudrate(frame);
                     }
                     else if (frame[1] == 0)
                     {
@@ -171,7 +171,7 @@ namespace EthSerialDevice
                     case 0x86: parity = "space"; break;
                     default: parity = "?"; break;
                 }
-                text += " (" + (frame[4] | (frame[5] << 8) | (frame[6] << 16)) + " baud, " + (((frame[3] & 0x60) >> 5) + 5) + " data bits, parity " + parity + ", " + ((frame[3] & 0x08) != 0 ? 2 : 1) + " stop bits)";
+                text += " (" + Baudrate(frame) + " baud, " + (((frame[3] & 0x60) >> 5) + 5) + " data bits, parity " + parity + ", " + ((frame[3] & 0x08) != 0 ? 2 : 1) + " stop bits)";
             }
 
             Console.WriteLine(text);

@@ -44,6 +44,7 @@ namespace FabulaTech.VSPC
 
         // termios c_cflag bits (Linux)
         const uint CBAUD = 0x100F, CBAUDEX = 0x1000, CSIZE = 0x30, CSTOPB = 0x40, PARENB = 0x100, PARODD = 0x200, CMSPAR = 0x40000000;
+        const uint LineBits = CBAUD | CSIZE | CSTOPB | PARENB | PARODD | CMSPAR;
         static readonly uint[] Speeds = { 0, 50, 75, 110, 134, 150, 200, 300, 600, 1200, 1800, 2400, 4800, 9600, 19200, 38400 };
         static readonly uint[] SpeedsEx = { 0, 57600, 115200, 230400, 460800, 500000, 576000, 921600, 1000000, 1152000, 1500000, 2000000, 2500000, 3000000, 3500000, 4000000 };
 
@@ -135,7 +136,7 @@ namespace FabulaTech.VSPC
             byte[] buffer = new byte[4096];
             byte[] termios = new byte[Native.TermiosSize];
             Native.tcgetattr(master, termios);
-            uint line = BitConverter.ToUInt32(termios, Native.CflagOffset) & (CBAUD | CSIZE | CSTOPB | PARENB | PARODD | CMSPAR);
+            uint line = BitConverter.ToUInt32(termios, Native.CflagOffset) & LineBits;
             bool opened = false;
 
             while (!stopping)
@@ -172,9 +173,9 @@ namespace FabulaTech.VSPC
                 // The master reads the slave's line settings, as a program set them.
                 Native.tcgetattr(master, termios);
                 uint cflag = BitConverter.ToUInt32(termios, Native.CflagOffset);
-                if ((cflag & (CBAUD | CSIZE | CSTOPB | PARENB | PARODD | CMSPAR)) != line)
+                if ((cflag & LineBits) != line)
                 {
-                    line = cflag & (CBAUD | CSIZE | CSTOPB | PARENB | PARODD | CMSPAR);
+                    line = cflag & LineBits;
                     uint speed = ((cflag & CBAUDEX) != 0 ? SpeedsEx : Speeds)[cflag & 0xF];
                     FTVSPCDataBits dataBits = (FTVSPCDataBits)(5 + ((cflag & CSIZE) >> 4));
                     FTVSPCParity parity = (cflag & PARENB) == 0 ? FTVSPCParity.None
