@@ -100,7 +100,6 @@ namespace Lorrevio.Tests
         [Fact]
         public void ServerServesOnePeerAndRefusesASecond()
         {
-            FileStream application = null;
             ComboxUI combox = Ui.CreatePort(main, "COM33", Port, f => f.listaConType.SelectedIndex = 1);
             listener.Stop();
             combox.fSettings.connectButton_Click(null, EventArgs.Empty);
@@ -112,7 +111,7 @@ namespace Lorrevio.Tests
             Peer second = new Peer(new TcpClient("127.0.0.1", Port));
             Assert.True(Ui.Pump(() => second.Closed));
 
-            application = Ui.OpenPort("COM33");
+            FileStream application = Ui.OpenPort("COM33");
             first.Send(Ui.Frame(1, 0x21, Encoding.ASCII.GetBytes("down")));
             Assert.Equal("down", ReadPort(application, "down"));
             application.Write(Encoding.ASCII.GetBytes("up"), 0, 2);

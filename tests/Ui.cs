@@ -157,7 +157,7 @@ namespace Lorrevio.Tests
     }
 
     /// <summary>The far end of a link: reads whole frames, in the background, while the test pumps.</summary>
-    class Peer : IDisposable
+    class Peer
     {
         public TcpClient Client;
         public NetworkStream Stream;
@@ -225,11 +225,6 @@ namespace Lorrevio.Tests
         public void Send(byte[] frame)
         {
             Stream.Write(frame, 0, frame.Length);
-        }
-
-        public void Dispose()
-        {
-            Client.Close();
         }
     }
 }
