@@ -230,10 +230,11 @@ namespace Lorrevio
                 else
                 {
                     // A zero-byte read means the peer closed the connection. In server mode the
-                    // listener stays open for the next client. In client mode the socket is only
-                    // closed and no reconnect is started here.
+                    // peer's socket is closed and the listener stays open for the next client. In
+                    // client mode the socket is only closed and no reconnect is started here.
                     if (modoConn == true)
                     {
+                        DisconnectClosing();
                         decClient();
                         combox.InvokeSettings(true);
 
@@ -297,10 +298,17 @@ namespace Lorrevio
             {
                 DebugWindow.AddText("Disconnect(" + ip + ":" + port + "): " + reconnect, reconnect ? System.Drawing.Color.Red : System.Drawing.Color.Blue);
 
-                // In server mode a reconnect request only resets the client count and returns, so
-                // the listener and its accept loop keep running.
+                // In server mode a reconnect request closes only the peer's socket, before the
+                // client count is reset, and returns, so the listener and its accept loop keep
+                // running for the next peer.
                 if (modoConn == true)
                 {
+                    if (reconnect == true)
+                    {
+                        combox.DisableTimers();
+                        DisconnectClosing();
+                    }
+
                     clients = 0;
 
                     if (reconnect == true)
@@ -402,10 +410,10 @@ namespace Lorrevio
 
                         case 2:
                             // CTS from the remote side only drives the local port when
-                            // flow-control option 1 is selected. A value of 0x10 clears CTS and
-                            // any other value sets it.
+                            // flow-control option 1 is selected. A value of 0x10 sets CTS, as
+                            // SendCts encodes it, and any other value clears it.
                             if (combox.fSettings.listaFlowControl.SelectedIndex == 1)
-                                combox.ftvspcPort.Cts = (buffer[1] == 0x10) ? false : true;
+                                combox.ftvspcPort.Cts = (buffer[1] == 0x10) ? true : false;
                             break;
 
                         case 3:

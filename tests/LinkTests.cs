@@ -119,6 +119,12 @@ namespace Lorrevio.Tests
             Assert.Equal(Ui.Frame(1, 0x21, Encoding.ASCII.GetBytes("up")), first.Next(1));
             Assert.False(first.Closed);
             application.Close();
+
+            // No heartbeat in time closes the served peer, and the next one is served.
+            ((System.Timers.Timer)Ui.Get(combox, "timeoutHeartBeat")).Interval = 500;
+            Assert.True(Ui.Pump(() => first.Closed));
+            Peer third = new Peer(new TcpClient("127.0.0.1", Port));
+            Assert.NotNull(third.Next(3));
         }
 
         [Fact]
@@ -207,9 +213,9 @@ namespace Lorrevio.Tests
             Peer peer;
             ComboxUI combox = Connected("COM38", out peer, f => f.listaFlowControl.SelectedIndex = 1);
 
-            peer.Send(Ui.Frame(2, 0x00));
-            Assert.True(Ui.Pump(() => combox.ftvspcPort.Cts));
             peer.Send(Ui.Frame(2, 0x10));
+            Assert.True(Ui.Pump(() => combox.ftvspcPort.Cts));
+            peer.Send(Ui.Frame(2, 0x00));
             Assert.True(Ui.Pump(() => !combox.ftvspcPort.Cts));
 
             ((FTVSPCPort._ONRTS)Ui.Get(combox.ftvspcPort, "OnRts"))(true);
