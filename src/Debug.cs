@@ -14,6 +14,8 @@ namespace Lorrevio
         public static Debug DebugWindow;
         string file;
         string bufferLog = "";
+        // Guards file and bufferLog: AddText is called from worker threads and the UI thread.
+        readonly object logLock = new object();
 
         bool isEnabled = true;
 
@@ -47,16 +49,20 @@ namespace Lorrevio
             DialogResult dlgResult = dlg.ShowDialog();
             if (dlgResult == DialogResult.OK)
             {
-                file = dlg.FileName;
-                this.textFile.Text = file;
+                this.textFile.Text = dlg.FileName;
 
-                // Entries logged before a file was chosen are appended to it; OverwritePrompt is
-                // off because the file is appended to, not replaced.
-                if (!bufferLog.Equals(""))
+                // Entries logged before a file was chosen are appended to it once; OverwritePrompt
+                // is off because the file is appended to, not replaced.
+                lock (logLock)
                 {
-                    using (StreamWriter sw = File.AppendText(file))
+                    file = dlg.FileName;
+                    if (!bufferLog.Equals(""))
                     {
-                        sw.Write(bufferLog);
+                        using (StreamWriter sw = File.AppendText(file))
+                        {
+                            sw.Write(bufferLog);
+                        }
+                        bufferLog = "";
                     }
                 }
             }
@@ -71,16 +77,19 @@ namespace Lorrevio
             text = DateTime.Now.ToString("dd/MM/yy HH:mm:ss\t") + text + "\r\n";
 
             // File output comes first so entries are kept even while the window has no handle.
-            if (this.file != null)
+            lock (logLock)
             {
-                using (StreamWriter sw = File.AppendText(this.file))
+                if (this.file != null)
                 {
-                    sw.Write(text);
+                    using (StreamWriter sw = File.AppendText(this.file))
+                    {
+                        sw.Write(text);
+                    }
                 }
-            }
-            else
-            {
-                this.bufferLog += text;
+                else
+                {
+                    this.bufferLog += text;
+                }
             }
 
             if(!this.IsHandleCreated)

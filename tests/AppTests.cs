@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Lorrevio.Resources;
 using Xunit;
@@ -71,10 +72,21 @@ namespace Lorrevio.Tests
             string[] lines = File.ReadAllLines(file);
             Assert.EndsWith("\tbefore", lines[0]);
             Assert.EndsWith("\tafter", lines[1]);
+
             RichTextBox text = (RichTextBox)Ui.Get(debug, "debugText");
             text.Select(text.Text.IndexOf("before"), 6);
             Assert.Equal(Color.Red.ToArgb(), text.SelectionColor.ToArgb());
             debug.Close();
+
+            // With the window closed, lines logged by four threads at once all reach the file.
+            Task[] writers = Enumerable.Range(0, 4).Select(t => Task.Run(() =>
+            {
+                for (int i = 0; i < 100; i++)
+                    debug.AddText("thread", Color.Green);
+            })).ToArray();
+            Assert.True(Ui.Pump(() => writers.All(w => w.IsCompleted), 20000));
+            Assert.All(writers, w => Assert.Null(w.Exception));
+            Assert.Equal(400, File.ReadAllLines(file).Count(l => l.EndsWith("\tthread")));
         }
 
         [Fact]
