@@ -187,8 +187,14 @@ namespace Lorrevio
 				// When the first launch the port is empty to not call this function
 				if (!ftvspcPort.PortName.Equals(""))
 				{
-					// Port close and removal of port for new configuration
-					DeleteComPort(this.ftvspcPort.PortName);
+					// Port close and removal of port for new configuration. A refused removal keeps
+					// the port: the dialog and the labels go back to it and nothing is saved.
+					if (!DeleteComPort(this.ftvspcPort.PortName))
+					{
+						this.fSettings.listaCom.SelectedItem = this.ftvspcPort.PortName;
+						this.Settings(true);
+						return;
+					}
 				}
 
 				// Creation of a virtual port

@@ -195,6 +195,58 @@ namespace Lorrevio
         /// </summary>
         private void okButton_Click(object sender, EventArgs e)
         {            
+            // The values are checked before any field changes, so a refused OK leaves the fields,
+            // and what SendConfig() resends, as the last successful OK set them.
+            int newBaudrate, newPort;
+            IPAddress newIpAddress = ipAddress;
+
+            if (!int.TryParse(listaBaudRate.SelectedItem.ToString(), out newBaudrate))
+            {
+                MessageBox.Show(Strings.InvalidBaudRate, Strings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+            else
+            {
+                // Every entry in availableBaudRate falls inside 45 to 256000.
+                if ((newBaudrate < 45) || (newBaudrate > 256000))
+                {
+                    MessageBox.Show(Strings.InvalidBaudRange, Strings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
+            }
+
+            if (!int.TryParse(textBoxPort.Text, out newPort))
+            {
+                MessageBox.Show(Strings.InvalidPortValue, Strings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+            else
+            {
+                // Valid TCP ports are 1 to 65535.
+                if ((newPort < 1) || (newPort > 65535))
+                {
+                    MessageBox.Show(Strings.InvalidPortRange, Strings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
+            }
+            
+            // A malformed address in client mode gets its error message, as connectButton_Click
+            // shows it.
+            try
+            {
+                if(!modoConn)
+                    newIpAddress = IPAddress.Parse(textBoxIp.Text);
+            }
+            catch (FormatException ex)
+            {
+                MessageBox.Show(ex.Message, Strings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+
+            //Atribui os valores recebidos no formulario de configurações para as variaveis do forms1
+            ipAddress = newIpAddress;
+            port = newPort;
+            baudrate = newBaudrate;
             // Parity is likewise sent as the list index 0 to 4, not the value in availableParity.
             parity = (byte)listaParity.SelectedIndex;
             flowControl = (short)listaFlowControl.SelectedIndex;
@@ -203,40 +255,6 @@ namespace Lorrevio
             databits =(byte)listaBits.SelectedIndex;
             // A value of true means two stop bits.
             stopbits = (listaStopBits.SelectedIndex == 1);
-
-            if (!int.TryParse(listaBaudRate.SelectedItem.ToString(), out baudrate))
-            {
-                MessageBox.Show(Strings.InvalidBaudRate, Strings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                return;
-            }
-            else
-            {
-                // Every entry in availableBaudRate falls inside 45 to 256000.
-                if ((baudrate < 45) || (baudrate > 256000))
-                {
-                    MessageBox.Show(Strings.InvalidBaudRange, Strings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    return;
-                }
-            }
-
-            if (!int.TryParse(textBoxPort.Text, out port))
-            {
-                MessageBox.Show(Strings.InvalidPortValue, Strings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                return;
-            }
-            else
-            {
-                // Valid TCP ports are 1 to 65535.
-                if ((port < 1) || (port > 65535))
-                {
-                    MessageBox.Show(Strings.InvalidPortRange, Strings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    return;
-                }
-            }
-            
-            //Atribui os valores recebidos no formulario de configurações para as variaveis do forms1
-            if(!modoConn)
-                ipAddress = IPAddress.Parse(textBoxIp.Text);
 
             if (checkBoxGetConfig.Checked)
             {

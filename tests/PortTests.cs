@@ -46,11 +46,17 @@ namespace Lorrevio.Tests
                     Ui.Call(f, "okButton_Click", null, EventArgs.Empty);
                     messages.Add(message());
                 }
+                f.textBoxPort.Text = "5012";
+                f.textBoxIp.Text = "not an address";
+                Func<string> address = Ui.WhenMessageBox();
+                Ui.Call(f, "okButton_Click", null, EventArgs.Empty);
+                messages.Add(address());
                 f.Close();
             });
             Ui.Call(main, "buttonCreate_Click", null, EventArgs.Empty);
 
-            Assert.Equal(new[] { Strings.InvalidPortValue, Strings.InvalidPortRange, Strings.InvalidPortRange }, messages);
+            Assert.Equal(new[] { Strings.InvalidPortValue, Strings.InvalidPortRange, Strings.InvalidPortRange }, messages.Take(3));
+            Assert.NotNull(messages[3]);
             Assert.Empty(main.comBox);
             Assert.Empty(main.treeNode.Nodes);
             Assert.False(File.Exists(Ui.Link("COM12")));
@@ -73,6 +79,19 @@ namespace Lorrevio.Tests
             string file = File.ReadAllText(Ui.SettingsFile);
             Assert.Contains("<portName>COM14</portName>", file);
             Assert.DoesNotContain("COM13", file);
+
+            // While a program holds the port open the change is refused and the port stays.
+            using (FileStream application = Ui.OpenPort("COM14"))
+            {
+                Assert.True(Ui.Pump(() => (bool)Ui.Get(combox, "portOpened")));
+                Func<string> message = Ui.WhenMessageBox();
+                Ui.WhenSettings("COM17", "renamed", "127.0.0.1", 5014);
+                Ui.Call(combox, "configButton_Click", null, EventArgs.Empty);
+                Assert.Equal(Strings.SerialOpenedError, message());
+            }
+            Assert.False(File.Exists(Ui.Link("COM17")));
+            Assert.Equal("COM14", main.treeNode.Nodes.Cast<TreeNode>().Single().Name);
+            Assert.Equal(Strings.ComPort + ": COM14", ((Label)Ui.Get(combox, "labelCom")).Text);
             main.Close();
         }
 
