@@ -22,15 +22,13 @@ namespace Lorrevio
         bool modoConn = false;
         int clients = 0;
 
-        byte[] byteData;
-
         private CancellationTokenSource cancellation;
 
 
         private void incClient()
         {
             clients++;
-            DebugWindow.AddText((port) + "\t\tclients:" + clients, System.Drawing.Color.Brown);
+            DebugWindow.AddText(port + "\t\tclients:" + clients, System.Drawing.Color.Brown);
         }
         private void decClient()
         {
@@ -377,7 +375,7 @@ namespace Lorrevio
             // The frame is [type, arg, length, payload..., CRC low, CRC high], so the CRC covers
             // every byte but the last two. It is computed before the length check, so a read of 0
             // or 1 bytes passes a negative or zero count.
-            short CRC_Calc = (short)Utils.CalculaCRC(ref buffer, bytesRead - 2);
+            ushort CRC_Calc = Utils.CalculaCRC(ref buffer, bytesRead - 2);
             ushort CRC_Rcv = 0;
 
 
@@ -385,11 +383,10 @@ namespace Lorrevio
             // Shorter reads are dropped without a message.
             if (bytesRead >= 5)
             {
-                // The received CRC is little-endian: the low byte comes first. Both sides are
-                // compared as short so the signed and unsigned forms match.
-                CRC_Rcv = (ushort)(((ushort)buffer[bytesRead - 1] << 8) | (ushort)buffer[bytesRead - 2]);
+                // The received CRC is little-endian: the low byte comes first.
+                CRC_Rcv = (ushort)((buffer[bytesRead - 1] << 8) | buffer[bytesRead - 2]);
 
-                if ((short)CRC_Rcv == CRC_Calc)
+                if (CRC_Rcv == CRC_Calc)
                 {
                     // A read is treated as exactly one frame. Two frames that arrive in one read,
                     // or one frame split across two reads, fail the CRC and are lost.
@@ -413,7 +410,7 @@ namespace Lorrevio
                             // flow-control option 1 is selected. A value of 0x10 sets CTS, as
                             // SendCts encodes it, and any other value clears it.
                             if (combox.fSettings.listaFlowControl.SelectedIndex == 1)
-                                combox.ftvspcPort.Cts = (buffer[1] == 0x10) ? true : false;
+                                combox.ftvspcPort.Cts = buffer[1] == 0x10;
                             break;
 
                         case 3:
@@ -520,7 +517,7 @@ namespace Lorrevio
         }
         public void SendHeartBeat()
         {
-            byteData = new byte[5];
+            byte[] byteData = new byte[5];
 
             byteData[0] = 4;
             byteData[1] = 2;

@@ -133,7 +133,7 @@ namespace Lorrevio
                     }
                     else
                     { 
-                        combox.aClient.Connect((ipAddress.ToString()), int.Parse(port.ToString()), modoConn);
+                        combox.aClient.Connect(ipAddress.ToString(), port, modoConn);
 
                         if (modoConn == true)
                             connectButton.Text = Strings.StartListening;
@@ -379,7 +379,7 @@ namespace Lorrevio
                         listaConType.Enabled = true;
                         textBoxIp.Enabled = true;
                         textBoxPort.Enabled = true;
-                        connectButton.Text = combox.fSettings.modoConn ? Strings.StartListening:Strings.Connect;
+                        connectButton.Text = modoConn ? Strings.StartListening:Strings.Connect;
                         buttonReadSettings.Enabled = false;
 
                         if (modoConn == true)
