@@ -165,7 +165,7 @@ namespace Lorrevio
 
 			// Tree nodes are keyed by port name (node Name), so this finds the node of the port
 			// still attached.
-			TreeNode[] tree = this.formMain.treeNode.Nodes.Find(this.ftvspcPort.PortName, true);
+			TreeNode[] tree = this.formMain.treeView.Nodes.Find(this.ftvspcPort.PortName, true);
 			if (tree.Length != 0)
 			{
 				tree[0].Text = nickname;
@@ -213,7 +213,7 @@ namespace Lorrevio
 
 
 			// Looked up again because PortName may have changed and the node been recreated.
-			TreeNode[] tree2 = this.formMain.treeNode.Nodes.Find(this.ftvspcPort.PortName, true);
+			TreeNode[] tree2 = this.formMain.treeView.Nodes.Find(this.ftvspcPort.PortName, true);
 
 			if (tree2.Length != 0)
 			{
@@ -242,7 +242,7 @@ namespace Lorrevio
 
 						this.labelStatus.Text = "Status: " + ((status) ? Strings.Connected : Strings.Disconnected);
 					}
-					TreeNode[] tree = formMain.treeNode.Nodes.Find(this.ftvspcPort.PortName, true);
+					TreeNode[] tree = formMain.treeView.Nodes.Find(this.ftvspcPort.PortName, true);
 					if (tree.Length != 0)
 					{
 						// Image index 1 marks connected, 2 disconnected.
@@ -354,7 +354,7 @@ namespace Lorrevio
 			tn.ImageIndex = (isDisabled) ? 3 : 2;
 			tn.SelectedImageIndex = (isDisabled) ? 3 : 2;
 
-			this.formMain.treeNode.Nodes.Add(tn);
+			this.formMain.treeView.Nodes.Add(tn);
 
 			// Sorting the tree
 			this.formMain.TreeSort();
@@ -364,7 +364,7 @@ namespace Lorrevio
 
 
 			// Expands the tree
-			this.formMain.treeNode.ExpandAll();
+			this.formMain.treeView.ExpandAll();
 
 			// Checks if the port is between the ports created and adds
 			if (!formMain.Contains(this))
@@ -391,7 +391,7 @@ namespace Lorrevio
 			try
 			{
 
-				TreeNode[] tree = formMain.treeNode.Nodes.Find(comPortName, true);
+				TreeNode[] tree = formMain.treeView.Nodes.Find(comPortName, true);
 				// Detach comes before RemovePort. If the port has no tree node nothing is removed
 				// and true is still returned.
 				if (tree.Length != 0)
@@ -399,7 +399,7 @@ namespace Lorrevio
 					ftvspcPort.Detach();
 					ftvspcControl.RemovePort(comPortName);
 					// Remove the port in the treeview
-					formMain.treeNode.Nodes.Remove(tree[0]);
+					formMain.treeView.Nodes.Remove(tree[0]);
 
 				}
 			}
@@ -419,7 +419,7 @@ namespace Lorrevio
 		{
 
 			// If it is the current port display in the system tree will be set to the next port
-			TreeNode[] tree = formMain.treeNode.Nodes.Find(this.ftvspcPort.PortName, true);
+			TreeNode[] tree = formMain.treeView.Nodes.Find(this.ftvspcPort.PortName, true);
 			if (tree.Length != 0)
 				formMain.SelectNode(tree[0]);
 

@@ -6,7 +6,7 @@ namespace Lorrevio
     partial class FormMain
     {
         private IContainer components;
-        public TreeView treeNode;
+        public TreeView treeView;
         public Panel panel;
         private Button buttonCreate;
 
@@ -21,20 +21,20 @@ namespace Lorrevio
 
         private void InitializeComponent()
         {
-            this.treeNode = new TreeView();
+            this.treeView = new TreeView();
             this.panel = new Panel();
             this.buttonCreate = new Button();
             this.SuspendLayout();
             //
-            // treeNode
+            // treeView
             //
-            this.treeNode.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left));
-            this.treeNode.HideSelection = false;
-            this.treeNode.Location = new System.Drawing.Point(12, 12);
-            this.treeNode.Name = "treeNode";
-            this.treeNode.Size = new System.Drawing.Size(180, 194);
-            this.treeNode.TabIndex = 0;
-            this.treeNode.AfterSelect += new TreeViewEventHandler(this.treeNode_AfterSelect);
+            this.treeView.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left));
+            this.treeView.HideSelection = false;
+            this.treeView.Location = new System.Drawing.Point(12, 12);
+            this.treeView.Name = "treeView";
+            this.treeView.Size = new System.Drawing.Size(180, 194);
+            this.treeView.TabIndex = 0;
+            this.treeView.AfterSelect += new TreeViewEventHandler(this.treeView_AfterSelect);
             //
             // buttonCreate
             //
@@ -63,7 +63,7 @@ namespace Lorrevio
             this.ClientSize = new System.Drawing.Size(692, 250);
             this.Controls.Add(this.panel);
             this.Controls.Add(this.buttonCreate);
-            this.Controls.Add(this.treeNode);
+            this.Controls.Add(this.treeView);
             this.Name = "FormMain";
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "Lorrevio ETH-SERIAL";

@@ -70,7 +70,7 @@ namespace Lorrevio
             new ComboxUI(this, ref ftvspcControl, false, Strings.CreateComPort);
         }
 
-        private void treeNode_AfterSelect(object sender, TreeViewEventArgs e)
+        private void treeView_AfterSelect(object sender, TreeViewEventArgs e)
         {
             ComboxUI combox = comBox.Find(c => c.ftvspcPort.PortName == e.Node.Name);
 
@@ -89,12 +89,12 @@ namespace Lorrevio
 
         public void TreeSort()
         {
-            treeNode.Sort();
+            treeView.Sort();
         }
 
         public void SelectNode(TreeNode node)
         {
-            treeNode.SelectedNode = node;
+            treeView.SelectedNode = node;
         }
 
         public bool Contains(ComboxUI combox)

@@ -96,7 +96,7 @@ namespace Lorrevio
             // 
             resources.ApplyResources(this.textBoxIp, "textBoxIp");
             this.textBoxIp.Name = "textBoxIp";
-            this.textBoxIp.TextChanged += new System.EventHandler(this.textBox1_TextChanged);
+            this.textBoxIp.TextChanged += new System.EventHandler(this.textBoxIp_TextChanged);
             // 
             // ipLabel
             // 
@@ -214,7 +214,7 @@ namespace Lorrevio
             this.listaConType.FormattingEnabled = true;
             resources.ApplyResources(this.listaConType, "listaConType");
             this.listaConType.Name = "listaConType";
-            this.listaConType.SelectedIndexChanged += new System.EventHandler(this.listaConnection_SelectedIndexChanged);
+            this.listaConType.SelectedIndexChanged += new System.EventHandler(this.listaConType_SelectedIndexChanged);
             // 
             // label9
             // 

@@ -95,7 +95,7 @@ namespace Lorrevio
 
         }
 
-        private void textBox1_TextChanged(object sender, EventArgs e)
+        private void textBoxIp_TextChanged(object sender, EventArgs e)
         {
 
         }
@@ -303,7 +303,7 @@ namespace Lorrevio
             combox.aClient.SendConfig(baudrate, databits, stopbits, parity);
         }
 
-        private void listaConnection_SelectedIndexChanged(object sender, EventArgs e)
+        private void listaConType_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (listaConType.SelectedIndex == 0)
             {
@@ -357,7 +357,7 @@ namespace Lorrevio
                     string comName = listaCom.SelectedItem as string;
                     // The tree is searched at every level for a node whose key equals the COM
                     // name.
-                    TreeNode[] foundNodes = string.IsNullOrEmpty(comName) ? new TreeNode[0] : combox.formMain.treeNode.Nodes.Find(comName, true);
+                    TreeNode[] foundNodes = string.IsNullOrEmpty(comName) ? new TreeNode[0] : combox.formMain.treeView.Nodes.Find(comName, true);
                     if(foundNodes.Length>0)
                     {
                         // Image 1 marks a connected port and image 2 a disconnected one.

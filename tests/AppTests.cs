@@ -43,7 +43,7 @@ namespace Lorrevio.Tests
             Start(new[] { "-debug" }, main =>
             {
                 Assert.True(Debug.DebugWindow.Visible);
-                Assert.Contains(main.treeNode, main.Controls.Cast<Control>());
+                Assert.Contains(main.treeView, main.Controls.Cast<Control>());
                 Assert.Contains(main.panel, main.Controls.Cast<Control>());
                 Assert.Contains(main.Controls.Cast<Control>(), c => c is Button && c.Text == Strings.CreateComPort);
             });

@@ -23,7 +23,7 @@ namespace Lorrevio.Tests
 
             ComboxUI combox = main.comBox.Single();
             Assert.True(File.Exists(Ui.Link("COM11")));
-            Assert.Equal("dev (COM11)", main.treeNode.Nodes["COM11"].Text);
+            Assert.Equal("dev (COM11)", main.treeView.Nodes["COM11"].Text);
             Assert.Same(combox, main.panel.Controls[0]);
             Assert.Equal(Strings.Parity + ": " + Strings.NoParity, ((Label)Ui.Get(combox, "labelParity")).Text);
             Assert.Contains("<portName>COM11</portName>", File.ReadAllText(Ui.SettingsFile));
@@ -58,7 +58,7 @@ namespace Lorrevio.Tests
             Assert.Equal(new[] { Strings.InvalidPortValue, Strings.InvalidPortRange, Strings.InvalidPortRange }, messages.Take(3));
             Assert.NotNull(messages[3]);
             Assert.Empty(main.comBox);
-            Assert.Empty(main.treeNode.Nodes);
+            Assert.Empty(main.treeView.Nodes);
             Assert.False(File.Exists(Ui.Link("COM12")));
             main.Close();
         }
@@ -74,7 +74,7 @@ namespace Lorrevio.Tests
 
             Assert.False(File.Exists(Ui.Link("COM13")));
             Assert.True(File.Exists(Ui.Link("COM14")));
-            Assert.Equal("renamed (COM14)", main.treeNode.Nodes.Cast<TreeNode>().Single().Text);
+            Assert.Equal("renamed (COM14)", main.treeView.Nodes.Cast<TreeNode>().Single().Text);
             Assert.Equal(Strings.Port + ": 5014", ((Label)Ui.Get(combox, "labelPort")).Text);
             string file = File.ReadAllText(Ui.SettingsFile);
             Assert.Contains("<portName>COM14</portName>", file);
@@ -90,7 +90,7 @@ namespace Lorrevio.Tests
                 Assert.Equal(Strings.SerialOpenedError, message());
             }
             Assert.False(File.Exists(Ui.Link("COM17")));
-            Assert.Equal("COM14", main.treeNode.Nodes.Cast<TreeNode>().Single().Name);
+            Assert.Equal("COM14", main.treeView.Nodes.Cast<TreeNode>().Single().Name);
             Assert.Equal(Strings.ComPort + ": COM14", ((Label)Ui.Get(combox, "labelCom")).Text);
             main.Close();
         }
@@ -118,7 +118,7 @@ namespace Lorrevio.Tests
             Ui.Call(combox, "closeButton_Click", null, EventArgs.Empty);
 
             Assert.False(File.Exists(Ui.Link("COM15")));
-            Assert.Empty(main.treeNode.Nodes);
+            Assert.Empty(main.treeView.Nodes);
             Assert.Empty(main.comBox);
             Assert.DoesNotContain("COM15", File.ReadAllText(Ui.SettingsFile));
             Assert.True(Ui.Pump(() => peer.Closed));
@@ -147,7 +147,7 @@ namespace Lorrevio.Tests
 
             ComboxUI combox = main.comBox.Single();
             Assert.True(File.Exists(Ui.Link("COM16")));
-            Assert.Equal("saved (COM16)", main.treeNode.Nodes["COM16"].Text);
+            Assert.Equal("saved (COM16)", main.treeView.Nodes["COM16"].Text);
             Assert.Equal("19200", combox.fSettings.listaBaudRate.Text);
             Assert.Equal(Strings.RTSEnabled, combox.fSettings.listaFlowControl.Text);
             Assert.True(combox.fSettings.checkBoxGetConfig.Checked);
