@@ -43,7 +43,7 @@ namespace Lorrevio
             SaveFileDialog dlg = new SaveFileDialog();
             dlg.Filter = "txt files (*.txt)|*.txt";
             dlg.FileName = "debugVCP.txt";
-            dlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop).ToString();
+            dlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
             dlg.OverwritePrompt = false;
 
             DialogResult dlgResult = dlg.ShowDialog();

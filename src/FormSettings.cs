@@ -472,7 +472,7 @@ namespace Lorrevio
             try
             {
                 Invoke((MethodInvoker)(() => {
-                     Console.WriteLine((int)databit);
+                     Console.WriteLine(databit);
                      // The list index is the byte shifted right by five, so 96 gives 3, the "8
                      // bits" entry. A byte of 128 or more gives an index past the four entries,
                      // and the exception that raises is swallowed by the empty catch.
